@@ -1,0 +1,287 @@
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+using System.Windows.Interop;
+
+namespace GTAV_Handler
+{
+    class vehicleNames
+    {
+        class vehicleEntry
+        {
+            public string DisplayName;
+            public string ID;
+        }
+        static List<vehicleEntry> vehicles;
+
+        public static void populateVehicles() 
+        {
+            vehicles = new List<vehicleEntry>();
+
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "AIRTUG" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "ADDER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "AIRBUS" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "AMBULAN" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "ASEA" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "ASTEROPE" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BARRACKS" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BARRACKS2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BIFF" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BALLER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BALLER2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BANSHEE" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "benson" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BISON" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BFINJECT" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BJXL" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BLAZER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BLAZER2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BLISTA" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BOBCATXL" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BODHI2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BOXVILLE" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BUCCANEE" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BUFFALO" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BUFFALO2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BULLET" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BURRITO" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BUS" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "caddy" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "CADDY2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "CAMPER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "CARBONIZ" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "CAVCADE" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "CHEETAH" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "COACH" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "COGCABRIO" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "COMET" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "COQUETTE" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "crusader" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "DILETTANTE" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "DOCKTUG" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "DOMINATOR" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "DLOADER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "DUBSTA" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "DUNE" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "DUNE2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "ELEGY2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "ENTITYXF" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "EMPEROR" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "EXEMPLAR" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "F620" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "fbi" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "fbi2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "FBIOLD" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "FELON" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "FELON2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "FELTZER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "FLATBED" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "firetruk" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "forklift" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "FQ2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "FUGITIVE" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "FUTO" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "FUSILADE" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "GAUNTLET" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "GBURRITO" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "GRANGER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "GRESLEY" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "HABANERO" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "handler" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "hauler" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "HOTKNIFE" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "INFERNUS" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "INGOT" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "INTRUDER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "ISSI" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "JACKAL" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "JB700" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "JOURNEY" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "KHAMEL" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "LANDSTALKER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "LGUARD" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "MANANA" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "MARBELLA" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "MINIVAN" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "MIXER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "MIXER2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "MESA" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "MULE" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "monroe" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "MOWER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "NINEF" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "ORACLE" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "ORACLE2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "PACKER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "PBUS" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "PHANTOM" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "PATRIOT" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "PENUMBRA" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "PEYOTE" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "PHOENIX" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "PICADOR" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "police" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "police2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "police3" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "POLICET" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "POLICEOLD" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "POLICEOL2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "PONY" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "POUNDER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "PRAIRIE" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "PRANGER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "PREMIER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "PRIMO" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "RADI" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "RANCHERXL" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "RLOADER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "RAPIDGT" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "REBEL" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "REGINA" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "RHAPSODY" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "riot" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "RIPLEY" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "ROCOTO" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "ROMERO" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "RUBBLE" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "RUINER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "RUMPO" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "SADLER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "SABREGT" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "SANDKING" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "SCHAFTER2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "SCHWARZE" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "SCRAP" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "SENTINEL" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "SEMINOLE" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "SERRANO" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "SERRANO2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "sheriff" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "speedo" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "STANIER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "STINGER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "STINGERGT" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "stockade" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "STRATUM" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "STRETCH" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "SULTAN" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "SURANO" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "SURFER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "SURGE" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "SUPERD" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "TACO" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "TAILGATE" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "TAXI2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "TIPTRUCK" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "TIPTRUCK2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "TORNADO" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "TOURBUS" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "towtruck" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "towtruck2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "trash" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "TRACTOR" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "TRACTOR2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "URANUS" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "UTILTRUC" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "UTILTRUC2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "UTILTRUC3" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "VACCA" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "VIGERO" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "VOODOO2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "VOLTIC" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "WASHINGTON" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "YOUGA" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "ztype" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "ZION" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "AKUMA" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BAGGER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BATI" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "CARBON" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "DAEMON" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "DOUBLE" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "FAGGIO" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "HEXER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "NEMESIS" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "PCJ" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "RUFFIAN" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "sanchez" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "POLICEB" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "VADER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BMX" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "CRUISER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "FIXTER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "scorcher" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "TRIBIKE" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "cargoplane" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "CUBAN800" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "duster" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "luxor" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "jet" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "LAZER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "stunt" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "titan" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "shamal" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "SPMED" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "SPSMALL" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "mammatus" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "velum" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "FREIGHT" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "FREIGHTCAR" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "metrotrain" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "ARMYTRAILER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BALETRAILER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BOATTRAILER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "DOCKTRAILER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "GRAINTRAIL" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "proptrailer" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "RAKETRAILER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "TANKER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "TRAILERL" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "TRAILER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "TRAILER2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "tr2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "TR3" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "TRFLAT" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "TRAILERSMALL" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BULLDOZE" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "CUTTER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "DUMP" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "RHINO" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "SUBMERSIBLE" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "DINGHY" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "DINGHY2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "MARQUIS" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "predator" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "JETMAX" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "SQUALO" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "SUNTRAP" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "SEASHARK" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "TROPIC" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "ANNIHL" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BUZZARD" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BUZZARD2" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "cargobob" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "FROGGER" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "MAVERICK" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "polmav" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "SKYLIFT" });
+            vehicles.Add(new vehicleEntry() { DisplayName = "", ID = "BLIMP" });
+
+        }
+
+        public static string getVehicleName(string id)
+        {
+            string result = id;
+            for (int i = 0; i < vehicles.Count; i++)
+            {
+                if (vehicles[i].ID == id && vehicles[i].DisplayName != "")
+                {
+                    result = vehicles[i].DisplayName;
+                }
+            }
+
+            return result;
+        }
+    }
+}
