@@ -52,8 +52,8 @@ namespace GTAV_Handler.UserControls
 
             hotSpot.MouseUp += (a, b) =>
             {
-                if (UsrCtrl_onClick != null && this.IsEnabled)
-                    UsrCtrl_onClick(this, null);
+                if (Click != null && this.IsEnabled)
+                    Click(this, null);
             };
 
             hotSpot.MouseEnter += (a, b) =>
@@ -79,7 +79,7 @@ namespace GTAV_Handler.UserControls
             set { SetValue(UsrCtrl_categoryNameProperty, value); }
         }
 
-        public event EventHandler<RoutedEventArgs> UsrCtrl_onClick;
+        public event EventHandler<RoutedEventArgs> Click;
 
         #endregion
     }
