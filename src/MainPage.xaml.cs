@@ -148,7 +148,7 @@ namespace GTAV_Handler {
 			try {
 				massTxt.IsEnabled  = true;
 				mass.IsEnabled     = true;
-				mass.Value         = Convert.ToDouble( handlingData.SelectSingleNode( "fMass" ).Attributes[ "value" ].Value );
+				mass.Value         = Convert.ToDouble( handlingData.SelectSingleNode( "fMass" ).Attributes[ "value" ].Value, A.CultureInfo.InvariantCulture );
 			} catch {
 				mass.Value         = 0;
 				massTxt.IsEnabled  = false;
@@ -490,7 +490,7 @@ namespace GTAV_Handler {
 					}
 
 					if ( errMsg == "" ) {
-						handlingData.SelectSingleNode( "fMass" ).Attributes[ "value" ].Value                          = stripValToSixDecimals( mass.Value.ToString() );
+						handlingData.SelectSingleNode( "fMass" ).Attributes[ "value" ].Value                          = stripValToSixDecimals( mass.Value.ToString( A.CultureInfo.InvariantCulture ) );
 						handlingData.SelectSingleNode( "fInitialDragCoeff" ).Attributes[ "value" ].Value              = stripValToSixDecimals( initialDragCoeff.UsrCtrl_fieldValue );
 						handlingData.SelectSingleNode( "fPercentSubmerged" ).Attributes[ "value" ].Value              = stripValToSixDecimals( percentSubmerged.UsrCtrl_fieldValue );
 						handlingData.SelectSingleNode( "vecCentreOfMassOffset" ).Attributes[ "x" ].Value              = stripValToSixDecimals( centreOfMassX.UsrCtrl_fieldValue );
