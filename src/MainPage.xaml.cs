@@ -8,7 +8,7 @@ using System.Windows.Navigation;
 using System.Xml;
 using System.Media;
 using GTAV_Handler.UserControls;
-using A = System.Globalization;		// acts as alias
+using System.Globalization;
 
 namespace GTAV_Handler {
 	// ========================================================================
@@ -148,7 +148,7 @@ namespace GTAV_Handler {
 			try {
 				massTxt.IsEnabled  = true;
 				mass.IsEnabled     = true;
-				mass.Value         = Convert.ToDouble( handlingData.SelectSingleNode( "fMass" ).Attributes[ "value" ].Value, A.CultureInfo.InvariantCulture );
+				mass.Value         = Convert.ToDouble( handlingData.SelectSingleNode( "fMass" ).Attributes[ "value" ].Value, CultureInfo.InvariantCulture );
 			} catch {
 				mass.Value         = 0;
 				massTxt.IsEnabled  = false;
@@ -475,7 +475,7 @@ namespace GTAV_Handler {
 					XmlNode handlingData     = xmlDoc.SelectSingleNode( "CHandlingDataMgr/HandlingData" ).ChildNodes[ vehPos ];
 					string errMsg            = "";
 					string backupPath        = Environment.GetFolderPath( Environment.SpecialFolder.ApplicationData ) + @"\GTA V - Handle Editor\Backups";
-					string backupFilename    = DateTime.Now.ToString( "yyyy-MM-dd @ HH.mm.ss", A.CultureInfo.CreateSpecificCulture( "en-GB" ) ) +
+					string backupFilename    = DateTime.Now.ToString( "yyyy-MM-dd @ HH.mm.ss", CultureInfo.CreateSpecificCulture( "en-GB" ) ) +
 					                           " - handling.meta";
 
 					if ( makeBackup.IsChecked.Value ) {
@@ -490,7 +490,7 @@ namespace GTAV_Handler {
 					}
 
 					if ( errMsg == "" ) {
-						handlingData.SelectSingleNode( "fMass" ).Attributes[ "value" ].Value                          = stripValToSixDecimals( mass.Value.ToString( A.CultureInfo.InvariantCulture ) );
+						handlingData.SelectSingleNode( "fMass" ).Attributes[ "value" ].Value                          = stripValToSixDecimals( mass.Value.ToString( CultureInfo.InvariantCulture ) );
 						handlingData.SelectSingleNode( "fInitialDragCoeff" ).Attributes[ "value" ].Value              = stripValToSixDecimals( initialDragCoeff.UsrCtrl_fieldValue );
 						handlingData.SelectSingleNode( "fPercentSubmerged" ).Attributes[ "value" ].Value              = stripValToSixDecimals( percentSubmerged.UsrCtrl_fieldValue );
 						handlingData.SelectSingleNode( "vecCentreOfMassOffset" ).Attributes[ "x" ].Value              = stripValToSixDecimals( centreOfMassX.UsrCtrl_fieldValue );
