@@ -16,28 +16,27 @@ namespace GTAV_Handler {
 		private XmlDocument xmlDoc;
 		// --------------------------------------------------------------------
 		private string stripValToSixDecimals( string str ) {
-			string tmp = str;
-			int ifor = tmp.IndexOf(".");
+			int dotPos = str.IndexOf(".");
 
-			if ( ifor != -1 ) {
-				string post = tmp.Substring( ifor + 1 );
+			if ( dotPos != -1 ) {
+				string post = str.Substring( dotPos + 1 );
 
 				if ( post.Length != 6 ) {
 					if ( post.Length > 6 ) {
-						tmp = tmp.Substring( 0, ifor) + "." + post.Substring( 0, 6 );
+						str = str.Substring( 0, dotPos) + "." + post.Substring( 0, 6 );
 					} else {
 						while ( post.Length < 6 ) {
 							post = post + "0";
 						}
 
-						tmp = tmp.Substring( 0, ifor) + "." + post;
+						str = str.Substring( 0, dotPos) + "." + post;
 					}
 				}
 			} else {
-				tmp = tmp + ".000000";
+				str = str + ".000000";
 			}
 
-			return ( tmp );
+			return ( str );
 		}
 		// --------------------------------------------------------------------
 		private void reset_Overlays() {
