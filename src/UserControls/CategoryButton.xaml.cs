@@ -34,9 +34,9 @@ namespace GTAV_Handler.UserControls
             this.IsTabStop = false;
             backgroundColour = backgroundNormal;
 
-            this.IsEnabledChanged += (a, b) =>
+            this.IsEnabledChanged += (sender, e) =>
             {
-                if ((bool)b.NewValue == true)
+                if ((bool)e.NewValue == true)
                 {
                     backgroundColour = backgroundNormal;
                     hotSpot.Cursor = Cursors.Hand;
@@ -50,19 +50,19 @@ namespace GTAV_Handler.UserControls
 
             hotSpot.Cursor = Cursors.Hand;
 
-            hotSpot.MouseUp += (a, b) =>
+            hotSpot.MouseUp += (sender, e) =>
             {
                 if (Click != null && this.IsEnabled)
                     Click(this, null);
             };
 
-            hotSpot.MouseEnter += (a, b) =>
+            hotSpot.MouseEnter += (sender, e) =>
             {
                 if (this.IsEnabled == true)
                     backgroundColour = backgroundFocus;
             };
 
-            hotSpot.MouseLeave += (a, b) =>
+            hotSpot.MouseLeave += (sender, e) =>
             {
                 if (this.IsEnabled == true)
                     backgroundColour = backgroundNormal;

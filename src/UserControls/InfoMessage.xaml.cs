@@ -16,9 +16,9 @@ namespace GTAV_Handler.UserControls
         {
             InitializeComponent();
 
-            this.IsVisibleChanged += (a, b) =>
+            this.IsVisibleChanged += (sender, e) =>
                 {
-                    if ((bool)b.NewValue == true && this.Visibility == Visibility.Visible)
+                    if ((bool)e.NewValue == true && this.Visibility == Visibility.Visible)
                     {
                         SystemSounds.Asterisk.Play();
                     }
